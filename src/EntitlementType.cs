@@ -60,17 +60,20 @@ namespace Welririx.Billing
 		#region Public Methods
 		public Result Clear()
 		{
+			Result result = Result.Success;
 			EntitlementTypeKey = 0;
 			Code = Description = EffectiveDate = ExpireDate = Comments = NullDefault.StringDefault;
 			ActiveMultipleAccounts = false;
 			EntitlementTypeRebateGroups = new List<IEntitlementTypeRebateGroup>();
 			EntitlementContacts = new List<int>();
-			return Result.Success;
+			return result;
 		}
 
 		public Result LoadByKey()
 		{
-			return Load("EntitlementTypeKey = @p0", EntitlementTypeKey);
+			Result result = Result.Success;
+			result += Load("EntitlementTypeKey = @p0", EntitlementTypeKey);
+			return result;
 		}
 
 		/// <summary>
@@ -78,7 +81,9 @@ namespace Welririx.Billing
 		/// </summary>
 		public Result GetEntitlementType()
 		{
-			return Load("Code = @p0", Code);
+			Result result = Result.Success;
+			result += Load("Code = @p0", Code);
+			return result;
 		}
 
 		/// <summary>

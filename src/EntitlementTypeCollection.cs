@@ -23,14 +23,16 @@ namespace Welririx.Billing
 
 		public Result SetOrderBy(string p_sColumn, OrderByDirection p_obdDirection)
 		{
+			Result result = Result.Success;
 			m_sOrderBy = "\"" + p_sColumn.Replace("\"", "\"\"") + "\" " + p_obdDirection;
-			return Result.Success;
+			return result;
 		}
 
 		public Result Load()
 		{
+			Result result = Result.Success;
 			Clear();
-			return DataConnection.Run(this, "Load", p_dcConnection =>
+			result += DataConnection.Run(this, "Load", p_dcConnection =>
 			{
 				foreach(DataRow p_drRow in p_dcConnection.Query("SELECT * FROM EntitlementType ORDER BY " + m_sOrderBy).Rows)
 				{
@@ -39,6 +41,7 @@ namespace Welririx.Billing
 					Add(p_objEntitlementType);
 				}
 			});
+			return result;
 		}
 	}
 }

@@ -22,6 +22,7 @@ namespace Welririx.Billing
 		/// </summary>
 		public Result GetLatestRebateGroups(string p_sCode, string p_sAsOf, ref DataTable p_dtRebateGroups)
 		{
+			Result result = Result.Success;
 			if(p_dtRebateGroups == null)
 			{
 				p_dtRebateGroups = new DataTable();
@@ -32,7 +33,7 @@ namespace Welririx.Billing
 			}
 			DataTable p_dtTarget = p_dtRebateGroups;
 			string p_sDate = p_sAsOf.Length > 0 ? p_sAsOf : DateTime.Today.ToString("yyyy-MM-dd");
-			return DataConnection.Run(this, "GetLatestRebateGroups", p_dcConnection =>
+			result += DataConnection.Run(this, "GetLatestRebateGroups", p_dcConnection =>
 			{
 				foreach(DataRow p_drRow in p_dcConnection.Query("SELECT RebateGroupKey, RebateGroupCode, Description, EffectiveDate " +
 					"FROM RebateGroup r WHERE EffectiveDate = (SELECT MAX(EffectiveDate) FROM RebateGroup " +
@@ -43,6 +44,7 @@ namespace Welririx.Billing
 						DateTime.Parse(Converter.CastToString(p_drRow[3]), CultureInfo.InvariantCulture));
 				}
 			});
+			return result;
 		}
 	}
 }
