@@ -101,18 +101,7 @@ namespace Welririx.UI.Web
 				m_rResult += new Result(this, 0, ResultSeverity.Error, "No applet in this session; start with ?user=NAME in OnLoad().");
 				return;
 			}
-			foreach(string p_sContainer in p_objApplet.Views.Keys.Cast<string>().ToList())
-			{
-				Control p_objContainer = ChildVisualApplet.AllControls(this).FirstOrDefault(p_objControl => p_objControl is UserControlContainer && p_objControl.ClientID == p_sContainer);
-				if(p_objContainer == null)
-				{
-					p_objApplet.Views.Remove(p_sContainer);
-				}
-				else
-				{
-					p_objApplet.LoadView(p_objContainer, (string)p_objApplet.Views[p_sContainer]);
-				}
-			}
+			p_objApplet.LoadViews();
 			if(!p_objApplet.IsLoaded)
 			{
 				p_objApplet.IsLoaded = true;

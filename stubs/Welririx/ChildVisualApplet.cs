@@ -115,8 +115,8 @@ namespace Welririx.UI.Web
 		private EventDelegate m_edOnClose;
 		/// <summary>Client values of the controls by UniqueID, from the last request that the applet's page served.</summary>
 		internal readonly Hashtable ControlValues = new Hashtable();
-		/// <summary>Views swapped in, by container ClientID, in order; the page loads them again on each request.</summary>
-		internal readonly OrderedDictionary Views = new OrderedDictionary();
+		/// <summary>m_odViews swapped in, by container ClientID, in order; the page loads them again on each request.</summary>
+		private readonly OrderedDictionary m_odViews = new OrderedDictionary();
 		internal ChildVisualApplet Parent;
 		internal ChildVisualApplet Child;
 		internal bool IsLoaded;
@@ -244,12 +244,11 @@ namespace Welririx.UI.Web
 		public Result SwapView(string p_sContainer, string p_sPath)
 		{
 			Result result = Result.Success;
-			Control p_objContainer = AllControls(Page).FirstOrDefault(p_objControl => p_objControl is UserControlContainer &&
-				(p_objControl.ClientID == p_sContainer || p_objControl.ID == p_sContainer));
+			Control p_objContainer = FindContainer(p_sContainer);
 			if(p_objContainer != null)
 			{
 				LoadView(p_objContainer, p_sPath);
-				Views[p_objContainer.ClientID] = p_sPath;
+				m_odViews[p_objContainer.ClientID] = p_sPath;
 				result += Page.AddCommand("SwapView " + p_objContainer.ClientID + " " + p_sPath);
 			}
 			else
@@ -260,15 +259,40 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
+		/// Loads the remembered views again, in order; a view whose container is gone is forgotten.
+		/// </summary>
+		internal void LoadViews()
+		{
+			foreach(string p_sContainer in m_odViews.Keys.Cast<string>().ToList())
+			{
+				Control p_objContainer = FindContainer(p_sContainer);
+				if(p_objContainer == null)
+				{
+					m_odViews.Remove(p_sContainer);
+				}
+				else
+				{
+					LoadView(p_objContainer, (string)m_odViews[p_sContainer]);
+				}
+			}
+		}
+
+		private Control FindContainer(string p_sContainer)
+		{
+			return AllControls(Page).FirstOrDefault(p_objControl => p_objControl is UserControlContainer &&
+				(p_objControl.ClientID == p_sContainer || p_objControl.ID == p_sContainer));
+		}
+
+		/// <summary>
 		/// Replaces a container's view; the old view's nested views and control values are forgotten.
 		/// </summary>
-		internal void LoadView(Control p_objContainer, string p_sPath)
+		private void LoadView(Control p_objContainer, string p_sPath)
 		{
 			foreach(Control p_objOld in p_objContainer.Controls)
 			{
-				foreach(string p_sKey in Views.Keys.Cast<string>().Where(p_sKey => p_sKey.StartsWith(p_objOld.ClientID + "_")).ToList())
+				foreach(string p_sKey in m_odViews.Keys.Cast<string>().Where(p_sKey => p_sKey.StartsWith(p_objOld.ClientID + "_")).ToList())
 				{
-					Views.Remove(p_sKey);
+					m_odViews.Remove(p_sKey);
 				}
 				foreach(string p_sKey in ControlValues.Keys.Cast<string>().Where(p_sKey => p_sKey.StartsWith(p_objOld.UniqueID + "$")).ToList())
 				{
