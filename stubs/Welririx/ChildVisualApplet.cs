@@ -115,7 +115,7 @@ namespace Welririx.UI.Web
 		private EventDelegate m_edOnClose;
 		/// <summary>Client values of the controls by UniqueID, from the last request that the applet's page served.</summary>
 		internal readonly Hashtable ControlValues = new Hashtable();
-		/// <summary>m_odViews swapped in, by container ClientID, in order; the page loads them again on each request.</summary>
+		/// <summary>Views swapped in, by container ClientID, in order; the page loads them again on each request.</summary>
 		private readonly OrderedDictionary m_odViews = new OrderedDictionary();
 		internal ChildVisualApplet Parent;
 		internal ChildVisualApplet Child;
