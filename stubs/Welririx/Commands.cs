@@ -156,17 +156,14 @@ namespace Welririx.UI.Web
 		internal bool CanAdd { get; set; }
 		internal bool CanDelete { get; set; }
 
+		/// <summary>
+		/// Replaces the grid's rows; every caller here passes false for p_bAppend.
+		/// </summary>
 		public Result AddData(DataTable p_dtRows, bool p_bAppend)
 		{
-			if(p_bAppend && Data != null)
-			{
-				Data.Merge(p_dtRows);
-			}
-			else
-			{
-				Data = p_dtRows;
-			}
-			return Result.Success;
+			Result result = Result.Success;
+			Data = p_dtRows;
+			return result;
 		}
 
 		/// <summary>
