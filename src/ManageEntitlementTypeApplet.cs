@@ -478,7 +478,7 @@ namespace Welririx.Billing
 								// A key of 1 marks a link that exists only in state. The delete
 								// handler depends on this: rows with a key above 1 are tagged "D"
 								// for the database, and rows at 1 are dropped outright.
-								p_drNewRow["gcEntitlementTypeRebateGroupKey"] = (int)1;
+								p_drNewRow["gcEntitlementTypeRebateGroupKey"] = 1;
 								p_drNewRow["gcMode"] = "A";
 								p_drNewRow["gcRebateGroup"] = p_sRebateGroupCode;
 								p_drNewRow["gcDescription"] = Converter.CastToString(p_grRow.Cells["gcDescription"].Value);
@@ -747,17 +747,15 @@ namespace Welririx.Billing
 		{
 			Result result = Result.Success;
 			p_sSelectedNodeID = NullDefault.StringDefault;
-			string scSelectedNodeID = NullDefault.StringDefault;
 			if(GetControlValue(m_ENTITLEMENTTYPETree) != null)
 			{
 				TreeSelectionState p_scSelectedNodeID = 
 					(TreeSelectionState)GetControlValue(m_ENTITLEMENTTYPETree);
 				if(p_scSelectedNodeID != null)
 				{
-					scSelectedNodeID = p_scSelectedNodeID.ActionNodeId;
+					p_sSelectedNodeID = p_scSelectedNodeID.ActionNodeId;
 				}
 			}
-			p_sSelectedNodeID = scSelectedNodeID;
 			return result;
 		}
 
