@@ -765,7 +765,7 @@ namespace Welririx.Billing
 			// Entitlement Type Code
 			result += Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_ENTITLEMENTTYPECODEEditBox), "enabled", p_bIsEnable));
 			// Description
-			result += Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_DECSRIPTIONEditBox), "enabled", p_bIsEnable));
+			result += Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_DESCRIPTIONEditBox), "enabled", p_bIsEnable));
 			// Effective Date
 			result += Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_EFFECTIVEDATEEditBox), "enabled", p_bIsEnable));
 			// Expire Date
@@ -1051,7 +1051,7 @@ namespace Welririx.Billing
 		// ManageEntitlementType edit box
 		private const string m_ENTITLEMENTTYPECODEEditBox = "ebEntitlementTypeCode";
 		private const string m_EFFECTIVEDATEEditBox = "ebEffectiveDate";
-		private const string m_DECSRIPTIONEditBox = "ebDescription";
+		private const string m_DESCRIPTIONEditBox = "ebDescription";
 		private const string m_EXPIREDATEEditBox = "ebExpireDate";
 		private const string m_ACTIVEMULTIPLEACCOUNTSCheckBox = "cbActiveMultipleAccounts";
 
