@@ -831,7 +831,7 @@ namespace Welririx.Billing
 								p_tnNode.IconUrl = "page";
 								if(result.IsSuccess)
 								{
-									result += AddRebateCodeContextMenu(p_tnNode.NodeId, p_objEntitlementType.Code);
+									result += AddEntitlementTypeContextMenu(p_tnNode.NodeId, p_objEntitlementType.Code);
 								}
 							}
 							else
@@ -853,12 +853,12 @@ namespace Welririx.Billing
 			{
 				// The root always gets its menu, even when no types exist, so a user with create
 				// access can add the first type.
-				result += AddRebateCodeContextMenu(m_ROOTNODEID, NullDefault.StringDefault);
+				result += AddEntitlementTypeContextMenu(m_ROOTNODEID, NullDefault.StringDefault);
 			}
 			return result;
 		}
 
-		private Result AddRebateCodeContextMenu(string p_sNodeID, string sNodeName)
+		private Result AddEntitlementTypeContextMenu(string p_sNodeID, string p_sNodeName)
 		{
 			Result result = Result.Success;
 			MenuCommandCollection p_mcContextMenuCommands = new MenuCommandCollection();
@@ -882,7 +882,7 @@ namespace Welririx.Billing
 				if(this.CurrentUser.HasAccess(34523))
 				{
 					MenuCommand p_mcMenuCM = new MenuCommand(
-						GetContextMenu(m_MODIFYENTITLEMENTTYPE, sNodeName), "OnClickContextMenuModifyEntitlementType");
+						GetContextMenu(m_MODIFYENTITLEMENTTYPE, p_sNodeName), "OnClickContextMenuModifyEntitlementType");
 					if(p_mcMenuCM != null)
 					{
 						p_mcContextMenuCommands.Add(p_mcMenuCM);
@@ -891,7 +891,7 @@ namespace Welririx.Billing
 				if(this.CurrentUser.HasAccess(34524))
 				{
 					MenuCommand p_mcMenuCM = new MenuCommand(
-						GetContextMenu(m_REMOVEENTITLEMENTTYPE, sNodeName), "OnClickContextMenuRemoveEntitlementType");
+						GetContextMenu(m_REMOVEENTITLEMENTTYPE, p_sNodeName), "OnClickContextMenuRemoveEntitlementType");
 					if(p_mcMenuCM != null)
 					{
 						p_mcContextMenuCommands.Add(p_mcMenuCM);
