@@ -68,7 +68,7 @@ namespace Welririx.Billing
 				IEntitlementType;
 			if(p_objEntitlementType != null)
 			{
-				// 1. Get the data in the selected node (Account Type Code) from state
+				// 1. Get the data in the selected node (Entitlement Type key) from state
 				string p_sEntitlementTypeSelectedNode = NullDefault.StringDefault;
 				result += GetSelectedNode(out p_sEntitlementTypeSelectedNode);
 				// The root node holds no type. Modify does nothing for it, but the buttons are
@@ -138,7 +138,7 @@ namespace Welririx.Billing
 				IEntitlementType;
 			if(p_objEntitlementType != null)
 			{
-				// 1. Get the data in the selected node (Account Type Code) from state
+				// 1. Get the data in the selected node (Entitlement Type key) from state
 				string p_sEntitlementTypeSelectedNode = NullDefault.StringDefault;
 				result += GetSelectedNode(out p_sEntitlementTypeSelectedNode);
 				if(result.IsSuccess && !p_sEntitlementTypeSelectedNode.Equals(m_ROOTNODEID))
@@ -345,15 +345,15 @@ namespace Welririx.Billing
 				IEntitlementType;
 			if(p_objEntitlementType != null)
 			{
-				string p_sNodeAccountType = NullDefault.StringDefault;
-				result += GetSelectedNode(out p_sNodeAccountType);
+				string p_sEntitlementTypeSelectedNode = NullDefault.StringDefault;
+				result += GetSelectedNode(out p_sEntitlementTypeSelectedNode);
 				if(result.IsSuccess)
 				{
 					// Clicking the root shows the blank page and keeps both Save and Edit
 					// disabled.
-					if(!p_sNodeAccountType.Equals(m_ROOTNODEID))
+					if(!p_sEntitlementTypeSelectedNode.Equals(m_ROOTNODEID))
 					{
-						p_objEntitlementType.EntitlementTypeKey = Converter.CastToInt(p_sNodeAccountType);
+						p_objEntitlementType.EntitlementTypeKey = Converter.CastToInt(p_sEntitlementTypeSelectedNode);
 						result += p_objEntitlementType.LoadByKey();
 						if(result.IsSuccess)
 						{
