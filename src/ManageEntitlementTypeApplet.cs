@@ -697,14 +697,14 @@ namespace Welririx.Billing
 				p_dtEntitlementTypeRebateGroups.Columns.Add(new DataColumn("gcMode", typeof(string)));
 				p_dtEntitlementTypeRebateGroups.Columns.Add(new DataColumn("gcRebateGroup", typeof(string)));
 				p_dtEntitlementTypeRebateGroups.Columns.Add(new DataColumn("gcDescription", typeof(string)));
-				DataColumn p_dcTemp = new DataColumn("gcPrimaryKey", typeof(int));
-				p_dcTemp.AutoIncrement = true;
+				DataColumn p_dcPrimaryKey = new DataColumn("gcPrimaryKey", typeof(int));
+				p_dcPrimaryKey.AutoIncrement = true;
 				// Each row gets a local id starting at 1001, so rows can be matched without a
 				// database key. Delete and restore both look rows up by this column. For example,
 				// three rendered links get 1001, 1002 and 1003, and a link added next gets 1004.
-				p_dcTemp.AutoIncrementSeed = 1001;
-				p_dcTemp.AutoIncrementStep = 1;
-				p_dtEntitlementTypeRebateGroups.Columns.Add(p_dcTemp);
+				p_dcPrimaryKey.AutoIncrementSeed = 1001;
+				p_dcPrimaryKey.AutoIncrementStep = 1;
+				p_dtEntitlementTypeRebateGroups.Columns.Add(p_dcPrimaryKey);
 			}
 			catch(Exception e)
 			{
@@ -749,11 +749,11 @@ namespace Welririx.Billing
 			p_sSelectedNodeID = NullDefault.StringDefault;
 			if(GetControlValue(m_ENTITLEMENTTYPETree) != null)
 			{
-				TreeSelectionState p_scSelectedNodeID = 
+				TreeSelectionState p_tsEntitlementTypeTree = 
 					(TreeSelectionState)GetControlValue(m_ENTITLEMENTTYPETree);
-				if(p_scSelectedNodeID != null)
+				if(p_tsEntitlementTypeTree != null)
 				{
-					p_sSelectedNodeID = p_scSelectedNodeID.ActionNodeId;
+					p_sSelectedNodeID = p_tsEntitlementTypeTree.ActionNodeId;
 				}
 			}
 			return result;
@@ -848,7 +848,7 @@ namespace Welririx.Billing
 					}
 				}
 			}
-			// Add context main to the root node
+			// Add the context menu to the root node
 			if(result.IsSuccess)
 			{
 				// The root always gets its menu, even when no types exist, so a user with create
